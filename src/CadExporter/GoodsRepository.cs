@@ -107,9 +107,9 @@ namespace CadExporter
             serverUrl = key.GetValue(SERVER_URL_KEY, "") as string;
             libraryKey = key.GetValue(LIBRARY_KEY, "") as string;
             drawingsRoot = key.GetValue(DRAWINGS_ROOT_KEY, "") as string;
-            // A trailing backslash is added so the relative paths returned by the proxy can be
-            // appended directly; an empty root stays empty, because empty means unset.
-            drawingsRoot = drawingsRoot.EndsWith("\\") || drawingsRoot.Equals("") ? drawingsRoot : drawingsRoot + "\\";
+            // A trailing directory separator is added so the relative paths returned by the proxy
+            // can be appended directly; an empty root stays empty, because empty means unset.
+            drawingsRoot = drawingsRoot.EndsWith(Path.DirectorySeparatorChar.ToString()) || drawingsRoot.Equals("") ? drawingsRoot : drawingsRoot + Path.DirectorySeparatorChar;
             drawingsProxy = key.GetValue(DRAWINGS_PROXY_KEY, "") as string;
             tryGeneratingPDFs = Convert.ToBoolean(key.GetValue(GENERATE_PDF_KEY, false));
             sortByExtension = Convert.ToBoolean(key.GetValue(SORT_BY_EXTENSION_KEY, false));
@@ -298,7 +298,7 @@ namespace CadExporter
 
         private void LoadDirectory(string path)
         {
-            List<string> filePaths = GetFilePathsWithPatterns(path, new List<string> {"*.sldasm", "*.sldprt"});
+            List<string> filePaths = GetFilePathsWithPatterns(path, new List<string> {"*.sldasm", "*.sldprt", "*.SLDASM", "*.SLDPRT"});
             // Hidden files are skipped, and the paths are sorted so files load in a stable order.
             List<string> visibleFiles = filePaths.Where(f => !(new FileInfo(f).Attributes).HasFlag(FileAttributes.Hidden))
                 .ToList();
@@ -419,7 +419,7 @@ namespace CadExporter
         {
             switch (DocumentTypeResolver.Resolve(file))
             {
-                case DocumentType.SolidWorks:
+                case DocumentType.SOLIDWORKS:
                     return LoadSolidWorksFile(file);
                 case DocumentType.STL:
                     return LoadStlFile(file);

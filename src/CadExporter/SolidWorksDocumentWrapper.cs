@@ -29,7 +29,7 @@ namespace CadExporter
         /// </summary>
         public static void CreateDocumentManager(string key)
         {
-            SwDocumentMgr.SwDMClassFactory factory = (SwDocumentMgr.SwDMClassFactory)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00AB5D8D-2B8F-416B-9761-92FACC8872BE")));
+            SwDocumentMgr.SwDMClassFactory factory = (SwDocumentMgr.SwDMClassFactory)Microsoft.VisualBasic.Interaction.CreateObject("SwDocumentMgr.SwDMClassFactory");
             documentManager = (SwDocumentMgr.SwDMApplication4)factory.GetApplication(key);
         }
 
@@ -212,7 +212,7 @@ namespace CadExporter
 
             if (PathUtils.IsSolidWorksFileWithConfiguration(this.document.FullName))
             {
-                string[] configurationNames = this.document.ConfigurationManager.GetConfigurationNames();
+                string[] configurationNames = (string[])this.document.ConfigurationManager.GetConfigurationNames();
                 foreach (string configurationName in configurationNames)
                 {
                     //Omit configurations not relevant for this document.
@@ -248,7 +248,7 @@ namespace CadExporter
                             goodsConfiguration.PngBase64 = ReadConfigurationPreview(configuration);
                             goodsConfiguration.Components = ReadComponents(configuration);
                             this.FillExternalReferences(goodsConfiguration);
-                            string[] propertyKeys = configuration.GetCustomPropertyNames();
+                            string[] propertyKeys = (string[])configuration.GetCustomPropertyNames();
                             if (propertyKeys != null)
                             {
                                 foreach (string propertyKey in propertyKeys)
@@ -375,7 +375,7 @@ namespace CadExporter
 
         private void FillDocumentProperties()
         {
-            string[] propertyKeys = document.GetCustomPropertyNames();
+            string[] propertyKeys = (string[])document.GetCustomPropertyNames();
             if (propertyKeys != null)
             {
                 SwDocumentMgr.SwDmCustomInfoType valueType;
@@ -415,7 +415,7 @@ namespace CadExporter
         {
             List<CustomProperty> goodsDocumentCustomProperties = new List<CustomProperty>();
 
-            string[] propertyKeys = document.GetCustomPropertyNames();
+            string[] propertyKeys = (string[])document.GetCustomPropertyNames();
             if (propertyKeys != null)
             {
                 foreach (string propertyKey in propertyKeys)
@@ -672,8 +672,7 @@ namespace CadExporter
 
         private static SldWorks GetSolidworksApp()
         {
-            return Activator.CreateInstance(
-        Type.GetTypeFromProgID("SldWorks.Application")) as SldWorks;
+            return Microsoft.VisualBasic.Interaction.CreateObject("SldWorks.Application") as SldWorks;
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using CadExporter.Properties;
 using System.Net.Http.Headers;
-using Microsoft.WindowsAPICodePack.Taskbar;
 using Newtonsoft.Json.Serialization;
 using IoPath = System.IO.Path;
 
