@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -75,26 +76,85 @@ namespace CadExporter.Tests
         }
 
         /// <summary>
-        /// Runs a test body on its own STA thread with a Windows Forms message queue.
+        /// The one UI thread of the tests: the framework posts every UI continuation to the thread
+        /// that first made a WindowsFormsSynchronizationContext, as in the program.
+        /// </summary>
+        private static readonly BlockingCollection<Action> GuiQueue = StartGuiThread();
+
+        /// <summary>
+        /// A dialog that no test answers is closed after a while, so that its test fails instead
+        /// of waiting for ever.
+        /// </summary>
+        static Support()
+        {
+            var seen = new Dictionary<Form, Stopwatch>();
+            var watchdog = new Thread(() =>
+            {
+                while (true)
+                {
+                    Thread.Sleep(1000);
+                    try
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                        {
+                            if (!seen.ContainsKey(form))
+                            {
+                                seen[form] = Stopwatch.StartNew();
+                            }
+                            else if (seen[form].Elapsed > TimeSpan.FromSeconds(20))
+                            {
+                                form.BeginInvoke(new MethodInvoker(form.Close));
+                            }
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+            });
+            watchdog.IsBackground = true;
+            watchdog.Start();
+        }
+
+        private static BlockingCollection<Action> StartGuiThread()
+        {
+            var queue = new BlockingCollection<Action>();
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action action in queue.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return queue;
+        }
+
+        /// <summary>
+        /// Runs a test body on the UI thread and waits for it.
         /// </summary>
         public static void Gui(Action body)
         {
             Exception failure = null;
-            var thread = new Thread(() =>
+            using (var done = new ManualResetEventSlim())
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                try
+                GuiQueue.Add(() =>
                 {
-                    body();
-                }
-                catch (Exception e)
-                {
-                    failure = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+                    try
+                    {
+                        body();
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
             if (failure != null)
             {
                 throw new Exception(failure.Message, failure);
@@ -111,7 +171,7 @@ namespace CadExporter.Tests
             {
                 if (watch.ElapsedMilliseconds > timeoutMs)
                 {
-                    throw new TimeoutException("The condition was not met in time");
+                    throw new TimeoutException("The condition was not met in time " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text)));
                 }
                 Application.DoEvents();
                 Thread.Sleep(20);
