@@ -32,7 +32,8 @@ namespace CadExporter
                     Minimum = 0,
                     Maximum = 50000,
                     Value = component.Quantity,
-                    Width = 75
+                    Width = 75,
+                    Anchor = AnchorStyles.Left
                 };
                 quantity.ValueChanged += (sender, e) => component.Quantity = (int)quantity.Value;
                 tblComponents.RowStyles.Add(new RowStyle(SizeType.AutoSize));
@@ -64,6 +65,7 @@ namespace CadExporter
             // 
             // mainLayout
             // 
+            this.mainLayout.AutoScroll = true;
             this.mainLayout.ColumnCount = 1;
             this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this.mainLayout.Controls.Add(this.lblAssembly, 0, 0);
@@ -85,7 +87,7 @@ namespace CadExporter
             // 
             // tblComponents
             // 
-            this.tblComponents.AutoScroll = true;
+            this.tblComponents.AutoSize = true;
             this.tblComponents.ColumnCount = 3;
             this.tblComponents.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 60F));
             this.tblComponents.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 40F));
@@ -93,7 +95,7 @@ namespace CadExporter
             this.tblComponents.Controls.Add(this.lblDrawingHeader, 0, 0);
             this.tblComponents.Controls.Add(this.lblConfigurationHeader, 1, 0);
             this.tblComponents.Controls.Add(this.lblQuantityHeader, 2, 0);
-            this.tblComponents.Dock = DockStyle.Fill;
+            this.tblComponents.Dock = DockStyle.Top;
             this.tblComponents.Name = "tblComponents";
             this.tblComponents.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             this.tblComponents.TabIndex = 0;

@@ -76,7 +76,7 @@ namespace CadExporter
             // mainLayout
             // 
             this.mainLayout.ColumnCount = 2;
-            this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110F));
+            this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 130F));
             this.mainLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this.mainLayout.Controls.Add(this.lblUsername, 0, 0);
             this.mainLayout.Controls.Add(this.txtUsername, 1, 0);

@@ -177,5 +177,22 @@ namespace CadExporter.Tests
             Drawing assembly = repository.GetFiles().Single(f => f.Path == assemblyPath);
             Assert.Equal(added, assembly.Configurations[0].Components.SingleOrDefault()?.Quantity);
         }
+
+        [Fact]
+        public void SortsByExtensionWhenSet()
+        {
+            Support.Settings(new Dictionary<string, object> { { GoodsRepository.SORT_BY_EXTENSION_KEY, true } });
+            string dir = Support.NewFolder();
+            foreach (string name in new[] { "A-DIL.SLDPRT", "B-SESTAVA.SLDASM", "C-DIL.SLDPRT" })
+            {
+                Support.Doc(dir, name, Support.Part("Default", null, Support.Config("Default")));
+            }
+
+            var repository = new GoodsRepository(new List<string> { dir });
+            repository.LoadFiles();
+            repository.SortFiles();
+
+            Assert.Equal(new[] { "B-SESTAVA", "A-DIL", "C-DIL" }, repository.GetFiles().Select(f => f.Name));
+        }
     }
 }

@@ -162,9 +162,19 @@ namespace CadExporter.Tests
 
                     projects.SelectedItem = projects.Items.Cast<ProjectBlock>().Single(p => p.Id == 7);
                     Assert.Equal(7, Support.Field<GoodsRepository>(form, "repository").GetFiles()[0].Configurations[0].goodsBlockId);
+                    Assert.NotEqual("", StoredToken());
+
+                    Task<string> loggedOut = Support.WhenShown<Form>(settings =>
+                    {
+                        Support.Get<Button>(settings, "btnLogout").PerformClick();
+                        settings.CancelButton.PerformClick();
+                        return "";
+                    }, f => f.Name == "Settings");
+                    ((MenuStrip)Support.Get<Control>(form, "menuStrip1")).Items[0].PerformClick();
+                    loggedOut.Wait();
                 }
             });
-            Assert.NotEqual("", StoredToken());
+            Assert.Equal("", StoredToken());
         }
 
         [Fact]
