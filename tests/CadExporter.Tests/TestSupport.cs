@@ -42,9 +42,9 @@ namespace CadExporter.Tests
             return path;
         }
 
-        public static object Config(string name, int id = 1, object[] components = null, object properties = null, object[] references = null)
+        public static object Config(string name, int id = 1, object[] components = null, object[] references = null)
         {
-            return new { name, id, lastUpdateStamp = 1, properties = properties ?? new { }, components = components ?? new object[0], externalReferences = references ?? new object[0] };
+            return new { name, id, lastUpdateStamp = 1, components = components ?? new object[0], externalReferences = references ?? new object[0] };
         }
 
         public static object Uses(string path, string configuration = "Default", int configurationId = 1)
