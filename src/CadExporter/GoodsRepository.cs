@@ -882,7 +882,7 @@ namespace CadExporter
 
         public void SetDrawingsRootFolder(string root)
         {
-            drawingsRoot = root;
+            drawingsRoot = root.EndsWith(Path.DirectorySeparatorChar.ToString()) || root.Equals("") ? root : root + Path.DirectorySeparatorChar;
             RegistryKey key = GetRegistry();
             key.SetValue(DRAWINGS_ROOT_KEY, root);
         }

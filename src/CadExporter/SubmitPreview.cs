@@ -534,6 +534,9 @@ namespace CadExporter
 
         private void ProjectList_TextChanged(object sender, EventArgs e)
         {
+            // A text that equals the selected item's is a pick from the list, not a search.
+            if (projectList.SelectedItem != null && projectList.Text == projectList.SelectedItem.ToString())
+                return;
             // Detached while the list is rebuilt, because assigning DataSource and Text below
             // raises TextChanged again and would re-enter this handler.
             projectList.TextChanged -= ProjectList_TextChanged;

@@ -121,6 +121,8 @@ namespace CadExporter.Tests
                     { GoodsRepository.DRAWINGS_ROOT_KEY, settings.root }, { GoodsRepository.DRAWINGS_PROXY_KEY, settings.proxy }
                 });
                 var repository = new GoodsRepository(new List<string> { Path.Combine(project, "RAM.SLDASM") });
+                // Set as the settings dialog does, without a trailing separator.
+                repository.SetDrawingsRootFolder(settings.root);
                 Assert.Equal(settings.proxy != "", repository.UseProxy);
                 repository.UseProxy = settings.useProxy;
                 repository.LoadFiles();

@@ -48,6 +48,14 @@ namespace CadExporter.Tests
                     });
                     var projects = Support.Get<ComboBox>(form, "projectList");
                     Assert.Equal(4, projects.Items.Count);
+                    ProjectBlock picked = projects.Items.Cast<ProjectBlock>().Single(p => p.Id == 7);
+                    projects.SelectedItem = picked;
+                    Assert.Equal(7, ((Drawing)files.Items[1].Tag).Configurations[0].goodsBlockId);
+                    Assert.Equal(4, projects.Items.Count);
+                    Assert.Same(picked, projects.SelectedItem);
+                    Assert.Equal("7 - Regál paletový", projects.Text);
+                    projects.Text = "lis";
+                    Assert.Equal(new[] { "", "3 - Rám lisu" }, projects.Items.Cast<ProjectBlock>().Select(p => p.ToString()));
                     projects.Text = "12 dopr";
                     Assert.Equal(new[] { "", "12 - Dopravník hlavní" }, projects.Items.Cast<ProjectBlock>().Select(p => p.ToString()));
                     projects.Text = "dopr 12";
