@@ -107,9 +107,7 @@ namespace CadExporter
             serverUrl = key.GetValue(SERVER_URL_KEY, "") as string;
             libraryKey = key.GetValue(LIBRARY_KEY, "") as string;
             drawingsRoot = key.GetValue(DRAWINGS_ROOT_KEY, "") as string;
-            // A trailing directory separator is added so the relative paths returned by the proxy
-            // can be appended directly; an empty root stays empty, because empty means unset.
-            drawingsRoot = drawingsRoot.EndsWith(Path.DirectorySeparatorChar.ToString()) || drawingsRoot.Equals("") ? drawingsRoot : drawingsRoot + Path.DirectorySeparatorChar;
+            drawingsRoot = WithTrailingSeparator(drawingsRoot);
             drawingsProxy = key.GetValue(DRAWINGS_PROXY_KEY, "") as string;
             tryGeneratingPDFs = Convert.ToBoolean(key.GetValue(GENERATE_PDF_KEY, false));
             sortByExtension = Convert.ToBoolean(key.GetValue(SORT_BY_EXTENSION_KEY, false));
@@ -882,9 +880,18 @@ namespace CadExporter
 
         public void SetDrawingsRootFolder(string root)
         {
-            drawingsRoot = root.EndsWith(Path.DirectorySeparatorChar.ToString()) || root.Equals("") ? root : root + Path.DirectorySeparatorChar;
+            drawingsRoot = WithTrailingSeparator(root);
             RegistryKey key = GetRegistry();
             key.SetValue(DRAWINGS_ROOT_KEY, root);
+        }
+
+        /// <summary>
+        /// A trailing directory separator is added so the relative paths returned by the proxy
+        /// can be appended directly; an empty root stays empty, because empty means unset.
+        /// </summary>
+        private static string WithTrailingSeparator(string root)
+        {
+            return root.EndsWith(Path.DirectorySeparatorChar.ToString()) || root.Equals("") ? root : root + Path.DirectorySeparatorChar;
         }
 
         public void SetDrawingsProxyUrl(string url)
