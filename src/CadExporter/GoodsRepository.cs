@@ -103,7 +103,7 @@ namespace CadExporter
 
         private bool LoadRegistry()
         {
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             serverUrl = key.GetValue(SERVER_URL_KEY, "") as string;
             libraryKey = key.GetValue(LIBRARY_KEY, "") as string;
             drawingsRoot = key.GetValue(DRAWINGS_ROOT_KEY, "") as string;
@@ -422,7 +422,7 @@ namespace CadExporter
                 case DocumentType.STL:
                     return LoadStlFile(file);
                 default:
-                    System.Windows.Forms.MessageBox.Show("Nepodporovaný soubor {}", file);
+                    System.Windows.Forms.MessageBox.Show("Nepodporovaný soubor " + file, "CadExporter");
                     break;
             }
 
@@ -569,9 +569,9 @@ namespace CadExporter
 
             foreach (Drawing drw in files)
             {
-                // Add throws if two loaded files have the same lowercase file name, even when they
-                // sit in different folders.
-                loadedDrawings.Add(GetFileName(drw), drw);
+                // Keyed by lowercase file name, so of two loaded files with the same name in
+                // different folders the later one stands for both.
+                loadedDrawings[GetFileName(drw)] = drw;
             }
 
             while (drawingsToFindComponentsFor.Count > 0)
@@ -664,7 +664,7 @@ namespace CadExporter
         {
             try
             {
-                HttpResponseMessage response = client.GetAsync("drawing?fileName=" + fileName).Result;
+                HttpResponseMessage response = client.GetAsync("drawing?fileName=" + Uri.EscapeDataString(fileName)).Result;
                 if (response.IsSuccessStatusCode)
                 {
                     string result = response.Content.ReadAsAsync<string>().Result;
@@ -867,21 +867,21 @@ namespace CadExporter
         public void SetLibraryKey(string value)
         {
             libraryKey = value;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(LIBRARY_KEY, value);
         }
 
         public void SetServerUrl(string value)
         {
             serverUrl = value;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(SERVER_URL_KEY, value);
         }
 
         public void SetDrawingsRootFolder(string root)
         {
             drawingsRoot = WithTrailingSeparator(root);
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(DRAWINGS_ROOT_KEY, root);
         }
 
@@ -897,48 +897,46 @@ namespace CadExporter
         public void SetDrawingsProxyUrl(string url)
         {
             drawingsProxy = url;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(DRAWINGS_PROXY_KEY, url);
         }
 
         public void SetTryGeneratingPDFs(bool val)
         {
             tryGeneratingPDFs = val;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(GENERATE_PDF_KEY, val);
         }
 
-        /// <summary>
-        /// Only the registry is written here; the list in memory stays the same until the settings
-        /// are loaded again.
-        /// </summary>
         public void SetDefaultConfigNames(List<string> names)
         {
+            defaultConfigNames = names;
             string namesString = names.Count > 0 ? string.Join(DEFAULT_CONFIGS_SEPARATOR, names) : "";
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(DEFAULT_CONFIGS_KEY, namesString);
         }
 
         public void SetImportFilenames(HashSet<string> importFilenames)
         {
+            this.importFilenames = importFilenames;
             string namesString = importFilenames.Count > 0
                 ? string.Join(DEFAULT_CONFIGS_SEPARATOR, importFilenames)
                 : "";
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(IMPORT_FILENAMES_KEY, namesString);
         }
 
         public void SetSortByExtension(bool sortByExtension)
         {
             this.sortByExtension = sortByExtension;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(SORT_BY_EXTENSION_KEY, sortByExtension);
         }
         
         public void SetOverwriteDrawings(bool overwriteDrawings)
         {
             this.overwriteDrawings = overwriteDrawings;
-            RegistryKey key = GetRegistry();
+            using RegistryKey key = GetRegistry();
             key.SetValue(OVERWRITE_DRAWINGS_KEY, overwriteDrawings);
         }
 

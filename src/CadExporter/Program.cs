@@ -16,6 +16,7 @@ namespace CadExporter
         static readonly int TIMEOUT_TIMER = 1200;
         static bool AcceptConnections = true;
         static NamedPipeServerStream PipeServer;
+        static readonly object PipeLock = new object();
         static System.Timers.Timer WaitForConnectionTimer;
 
 
@@ -144,17 +145,25 @@ namespace CadExporter
 
                     if (foundConnection)
                     {
-                        // Stop the timer from destroying the connection
-                        RestartTimer();
-
-                        using (System.IO.StreamReader reader = new System.IO.StreamReader(PipeServer))
+                        // The timer closes the pipe under the same lock, so the pipe stays open while
+                        // the line is read; once the timer has closed it, there is nothing to read.
+                        lock (PipeLock)
                         {
-                            string arg = reader.ReadLine();
-                            // ReadLine returns null when the sender disconnected without writing a
-                            // line, so nothing is added.
-                            if (arg != null)
+                            if (AcceptConnections)
                             {
-                                arguments.Add(arg);
+                                // Stop the timer from destroying the connection
+                                RestartTimer();
+
+                                using (System.IO.StreamReader reader = new System.IO.StreamReader(PipeServer))
+                                {
+                                    string arg = reader.ReadLine();
+                                    // ReadLine returns null when the sender disconnected without writing a
+                                    // line, so nothing is added.
+                                    if (arg != null)
+                                    {
+                                        arguments.Add(arg);
+                                    }
+                                }
                             }
                         }
                     }
@@ -204,16 +213,19 @@ namespace CadExporter
             }
 
 
-            if (AcceptConnections)
+            lock (PipeLock)
             {
-                // Elapsed fires on a thread-pool thread; the flag makes sure the pipe is closed
-                // only once and stops the loop in CreatePipe from opening a new server.
-                AcceptConnections = false;
-                if (PipeServer != null)
+                if (AcceptConnections)
                 {
-                    PipeServer.Close();
-                    PipeServer.Dispose();
-                    PipeServer = null;
+                    // Elapsed fires on a thread-pool thread; the flag makes sure the pipe is closed
+                    // only once and stops the loop in CreatePipe from opening a new server.
+                    AcceptConnections = false;
+                    if (PipeServer != null)
+                    {
+                        PipeServer.Close();
+                        PipeServer.Dispose();
+                        PipeServer = null;
+                    }
                 }
             }
         }

@@ -525,6 +525,8 @@ namespace CadExporter
             //Retry
             try
             {
+                // The old instance is released above, so it is not handed back if no new one starts.
+                sw = null;
                 System.Threading.Thread.Sleep(500);
 
                 sw = GetSolidworksApp();
@@ -597,9 +599,9 @@ namespace CadExporter
                     ref longstatus);
             }
 
-            // Only warning values 0 and 2 continue to the export. Every other value is recorded as
-            // an open failure.
-            if (warning == 0 || warning == 2)
+            // Only an opened document with warning value 0 or 2 continues to the export. Everything
+            // else is recorded as an open failure.
+            if (modelDoc != null && (warning == 0 || warning == 2))
             {
                 var mdocExtension = modelDoc.Extension;
 

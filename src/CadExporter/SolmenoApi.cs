@@ -42,7 +42,7 @@ namespace CadExporter
 
         public void ValidateSession()
         {
-            var registry = GetRegistry();
+            using var registry = GetRegistry();
             // A missing registry value falls back to an empty string, so IsAuthenticated is false
             // and no server check is made.
             token = registry.GetValue(TOKEN_REGISTRY_KEY, "").ToString();
@@ -74,7 +74,8 @@ namespace CadExporter
                 if (result.Session != null && result.Session.Token != null)
                 {
                     token = result.Session.Token;
-                    GetRegistry().SetValue(TOKEN_REGISTRY_KEY, token);
+                    using RegistryKey registry = GetRegistry();
+                    registry.SetValue(TOKEN_REGISTRY_KEY, token);
                     SetToken();
                 }
                 else
@@ -165,7 +166,8 @@ namespace CadExporter
             // Logging out stores an empty token in the registry and overwrites the cookie, so
             // later requests go out unauthenticated.
             token = "";
-            GetRegistry().SetValue(TOKEN_REGISTRY_KEY, token);
+            using RegistryKey registry = GetRegistry();
+            registry.SetValue(TOKEN_REGISTRY_KEY, token);
             SetToken();
         }
 

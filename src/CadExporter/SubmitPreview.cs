@@ -183,8 +183,9 @@ namespace CadExporter
             // A quantity outside 1..50000 makes NumericUpDown throw.
             quantityComponent.Value = (decimal)config.Quantity;
             // Cleared first so a configuration whose block is not among the current, possibly
-            // filtered, items shows no project. A null SelectedItem makes the change handler skip
-            // the write.
+            // filtered, items shows no project. The change handler is detached meanwhile: a bound
+            // box may select its first item when cleared, which must not be written back.
+            projectList.SelectedIndexChanged -= ProjectList_SelectedIndexChanged;
             projectList.SelectedIndex = -1;
             foreach (ProjectBlock option in projectList.Items)
             {
@@ -194,6 +195,7 @@ namespace CadExporter
                     break;
                 }
             }
+            projectList.SelectedIndexChanged += ProjectList_SelectedIndexChanged;
         }
         private void SetPreview(byte[] data)
         {
@@ -203,11 +205,16 @@ namespace CadExporter
                 return;
             }
             Bitmap bm;
+            // A bitmap read from a stream needs that stream open while it lives, so a copy is
+            // shown; the previous preview is released once replaced.
             using (MemoryStream stream = new MemoryStream(data))
+            using (Bitmap source = new Bitmap(stream))
             {
-                bm = new Bitmap(stream);
+                bm = new Bitmap(source);
             }
+            Image previous = pbPng.Image;
             pbPng.Image = bm;
+            previous?.Dispose();
             pbPng.Visible = true;
         }
 
@@ -333,10 +340,14 @@ namespace CadExporter
             Projects = new List<ProjectBlock>(new ProjectBlock[] { ProjectBlock.EmptyBlock });
             Projects.AddRange(blocks);
 
-            // Invoke lets this run from any thread.
+            // Invoke lets this run from any thread. The change handler is detached while the list
+            // is rebound, so the shown configuration keeps its project, and the box shows it.
             projectList.Invoke(new MethodInvoker(() => { 
+                projectList.SelectedIndexChanged -= ProjectList_SelectedIndexChanged;
                 projectList.DataSource = Projects;
-                projectList.SelectedIndex = 0;
+                Configuration config = GetSelectedConfig();
+                projectList.SelectedIndex = Math.Max(0, Projects.FindIndex(prj => config != null && prj.Id == config.goodsBlockId));
+                projectList.SelectedIndexChanged += ProjectList_SelectedIndexChanged;
             }));
         }
 

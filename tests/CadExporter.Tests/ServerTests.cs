@@ -108,6 +108,9 @@ namespace CadExporter.Tests
             Support.Doc(server.DrawingsRoot, "vykresy/NOSNIK-SLUZBA.SLDPRT", Support.Part("Default", null, Support.Config("Default")));
             Support.Doc(server.DrawingsRoot, "&archiv/DESKA-SLOZKA.SLDPRT", Support.Part("Default", null, Support.Config("Default")));
             Support.Doc(project, "dily/NOSNIK-SLUZBA.SLDPRT", Support.Part("Default", null, Support.Config("Default")));
+            // Two loaded files of the same name in different folders.
+            string[] loaded = { Path.Combine(project, "RAM.SLDASM"), Support.Doc(project, "a/SPONA.SLDPRT", Support.Part("Default", null, Support.Config("Default"))),
+                Support.Doc(project, "b/SPONA.SLDPRT", Support.Part("Default", null, Support.Config("Default"))) };
 
             foreach (var settings in new[]
             {
@@ -120,7 +123,7 @@ namespace CadExporter.Tests
                 {
                     { GoodsRepository.DRAWINGS_ROOT_KEY, settings.root }, { GoodsRepository.DRAWINGS_PROXY_KEY, settings.proxy }
                 });
-                var repository = new GoodsRepository(new List<string> { Path.Combine(project, "RAM.SLDASM") });
+                var repository = new GoodsRepository(loaded.ToList());
                 // Set as the settings dialog does, without a trailing separator.
                 repository.SetDrawingsRootFolder(settings.root);
                 Assert.Equal(settings.proxy != "", repository.UseProxy);
@@ -128,7 +131,7 @@ namespace CadExporter.Tests
                 repository.LoadFiles();
                 repository.FindComponents(repository.GetFiles()[0]);
 
-                string[] found = repository.GetFiles().Skip(1).Select(f => f.Path).OrderBy(p => p).ToArray();
+                string[] found = repository.GetFiles().Skip(3).Select(f => f.Path).OrderBy(p => p).ToArray();
                 string folder = settings.root == "" ? project : settings.root;
                 Assert.Equal(settings.found.Split(' ').Select(p => Path.Combine(folder, p)), found);
             }

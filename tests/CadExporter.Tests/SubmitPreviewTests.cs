@@ -40,12 +40,13 @@ namespace CadExporter.Tests
                     ListViewItem bom = Support.Get<ListView>(form, "lvBom").Items.Cast<ListViewItem>().Single();
                     Assert.Equal(new[] { "DESKA-001-A01", "Default", "2 ks" }, bom.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(s => s.Text));
 
-                    form.ShowProjects(new List<ProjectBlock>
+                    var blocks = new List<ProjectBlock>
                     {
                         new ProjectBlock("Linka Brno", "LB-01", "Dopravník hlavní", "Strojírny", "Dopravník", 12),
                         new ProjectBlock("Linka Brno", "LB-02", "Rám lisu", "Strojírny", "Lis", 3),
                         new ProjectBlock("Sklad", "SO-07", "Regál paletový", "Logistika", "Regál", 7)
-                    });
+                    };
+                    form.ShowProjects(blocks);
                     var projects = Support.Get<ComboBox>(form, "projectList");
                     Assert.Equal(4, projects.Items.Count);
                     ProjectBlock picked = projects.Items.Cast<ProjectBlock>().Single(p => p.Id == 7);
@@ -53,6 +54,18 @@ namespace CadExporter.Tests
                     Assert.Equal(7, ((Drawing)files.Items[1].Tag).Configurations[0].goodsBlockId);
                     Assert.Equal(4, projects.Items.Count);
                     Assert.Same(picked, projects.SelectedItem);
+                    Assert.Equal("7 - Regál paletový", projects.Text);
+                    // Projects loaded again, and showing it after a drawing with another project,
+                    // keep the configuration's project.
+                    form.ShowProjects(blocks);
+                    Assert.Equal(7, ((Drawing)files.Items[1].Tag).Configurations[0].goodsBlockId);
+                    Assert.Equal("7 - Regál paletový", projects.Text);
+                    files.Items[0].Selected = true;
+                    Application.DoEvents();
+                    projects.SelectedItem = projects.Items.Cast<ProjectBlock>().Single(p => p.Id == 3);
+                    files.Items[1].Selected = true;
+                    Application.DoEvents();
+                    Assert.Equal(7, ((Drawing)files.Items[1].Tag).Configurations[0].goodsBlockId);
                     Assert.Equal("7 - Regál paletový", projects.Text);
                     projects.Text = "lis";
                     Assert.Equal(new[] { "", "3 - Rám lisu" }, projects.Items.Cast<ProjectBlock>().Select(p => p.ToString()));
