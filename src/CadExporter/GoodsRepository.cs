@@ -208,7 +208,7 @@ namespace CadExporter
             // Bought drawings go first, so the parts they contain are deleted before virtual
             // drawings are expanded.
             deleted.AddRange(RemoveBoughtDrawings());
-            deleted.AddRange(ReplaceAndRemoveVirtualDrwaings());
+            deleted.AddRange(ReplaceAndRemoveVirtualDrawings());
 
             deleted.ForEach(drawing =>
             {
@@ -335,7 +335,7 @@ namespace CadExporter
             return toDelete;
         }
 
-        private List<Drawing> ReplaceAndRemoveVirtualDrwaings()
+        private List<Drawing> ReplaceAndRemoveVirtualDrawings()
         {
             List<Drawing> virtualDrawings = GetVirtualDrawings(files);
 
