@@ -30,13 +30,13 @@ namespace CadExporter
             // PDF beside it gets null rather than a dangling path.
             var pdf = PathUtils.PathToType(file, "pdf");
             // The name without extension also serves as the relative path.
-            var filName = Path.GetFileNameWithoutExtension(file);
+            var fileName = Path.GetFileNameWithoutExtension(file);
             return new Drawing
             {
-                RelativePath = filName,
+                RelativePath = fileName,
                 Extension = PathUtils.GetExtension(file),
                 Path = file,
-                Name = filName,
+                Name = fileName,
                 PdfPath = File.Exists(pdf) ? pdf : null,               
                 Configurations = new List<Configuration>
                 {
@@ -44,8 +44,8 @@ namespace CadExporter
                     { 
                         // An STL file holds one configuration, so the file name doubles as its
                         // code and name, with version one and quantity one.
-                        Code = filName,
-                        ConfigurationName = filName,
+                        Code = fileName,
+                        ConfigurationName = fileName,
                         Version = 1,
                         Quantity = 1
                     }
