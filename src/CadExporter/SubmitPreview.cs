@@ -181,7 +181,7 @@ namespace CadExporter
             ResizeListViewColumns(lvBom);
             // Setting Value raises ValueChanged, which writes back to the selected configuration.
             // A quantity outside 1..50000 makes NumericUpDown throw.
-            quantityComponent.Value = (decimal)config.Quantity;
+            quantityComponent.Value = config.Quantity;
             // Cleared first so a configuration whose block is not among the current, possibly
             // filtered, items shows no project. The change handler is detached meanwhile: a bound
             // box may select its first item when cleared, which must not be written back.
@@ -553,18 +553,18 @@ namespace CadExporter
             projectList.TextChanged -= ProjectList_TextChanged;
             string search = projectList.Text;
             List<string> filter = Utils.Tokenize(search);
-            ProjectBlock[] arr = null;
+            ProjectBlock[] shownProjects = null;
             if(filter.Count != 0)
             {
                 // A project passes when every filter token is found, in order, as a substring of
                 // successive label tokens, and each label token can satisfy at most one filter
                 // token. For example, filter ["ab","12"] matches label ["xab","y","123"] but not
                 // ["123","xab"].
-                arr = Projects.Where(prj =>
+                shownProjects = Projects.Where(prj =>
                 {
                     // Compared by reference so the empty "no project" entry always survives
                     // filtering.
-                    if ((object)prj == (object)ProjectBlock.EmptyBlock)
+                    if (prj == ProjectBlock.EmptyBlock)
                         return true;
                     int idx = 0;
                     foreach (string token in prj.TokenizedLabel)
@@ -579,9 +579,9 @@ namespace CadExporter
             }
             else
             {
-                arr = Projects.ToArray();
+                shownProjects = Projects.ToArray();
             }
-            projectList.DataSource = arr;
+            projectList.DataSource = shownProjects;
             // Replacing the data source changes the box text, so the selection is cleared and the
             // typed text and caret position are put back.
             projectList.SelectedIndex = -1;
