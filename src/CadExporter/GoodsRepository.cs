@@ -442,21 +442,21 @@ namespace CadExporter
                     drw.Extension = PathUtils.GetExtension(file);
                     // Other files with the same base name in the root folder count as that
                     // drawing's extra files; SolidWorks and PDF files are skipped.
-                    foreach (string config in Directory.EnumerateFiles(rootDirectory,
+                    foreach (string siblingFile in Directory.EnumerateFiles(rootDirectory,
                                  drw.RelativePath + ".*"))
                     {
-                        string ext = Path.GetExtension(config).ToLower();
+                        string ext = Path.GetExtension(siblingFile).ToLower();
                         if (!ext.StartsWith(".sld") && !ext.Equals(".pdf"))
                         {
                             // Extensions are compared in lowercase and include the dot, so
                             // settings entries must look like ".step".
                             if (importFilenames.Contains(ext))
                             {
-                                drw.DrawingFiles.Add(new DrawingFile(Path.GetFileName(config), config));
+                                drw.DrawingFiles.Add(new DrawingFile(Path.GetFileName(siblingFile), siblingFile));
                             }
                             else
                             {
-                                drw.AttachmentUrls.Add("file:///" + config);
+                                drw.AttachmentUrls.Add("file:///" + siblingFile);
                             }
                         }
                     }
