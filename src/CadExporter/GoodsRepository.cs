@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using CadExporter.file_handling;
-using ArgumentException = System.ArgumentException;
 
 namespace CadExporter
 {

@@ -1,4 +1,3 @@
-using CadExporter;
 using Microsoft.Win32;
 using Newtonsoft.Json.Serialization;
 using System;
