@@ -323,16 +323,16 @@ namespace CadExporter
 
             externalReferenceOptionObject2.SearchOption = searchOption;
 
-            int i = this.document.GetExternalFeatureReferences2(externalReferenceOptionObject2);
+            int referenceCount = this.document.GetExternalFeatureReferences2(externalReferenceOptionObject2);
 
             var ExternalReferences = (string[])externalReferenceOptionObject2.ExternalReferences;
             var ReferencedConfigurations = (string[])externalReferenceOptionObject2.ReferencedConfigurations;
             var BrokenStatus = (int[])externalReferenceOptionObject2.BrokenStatus;
 
             // A count of zero or less skips the loop, so the arrays are not indexed then.
-            if (i > 0)
+            if (referenceCount > 0)
             {
-                for (int index = 0; index < i; index++)
+                for (int index = 0; index < referenceCount; index++)
                 {
                     if (BrokenStatus[index] != 1)
                     {
@@ -565,7 +565,7 @@ namespace CadExporter
             string pdfPath = Path.ChangeExtension(GetTempFileName(), "PDF");
             string drawingPath = Path.ChangeExtension(drawing.Path, "SLDDRW");
 
-            swDocumentTypes_e status = swDocumentTypes_e.swDocDRAWING;
+            swDocumentTypes_e documentType = swDocumentTypes_e.swDocDRAWING;
             int error = 0;
             int warning = 0;
             int longstatus = 0;
@@ -580,7 +580,7 @@ namespace CadExporter
 
             var modelDoc = solidworks.OpenDoc6(
                 drawingPath,
-                (int)status,
+                (int)documentType,
                 document_settings,
                 "",
                 ref warning,
@@ -592,7 +592,7 @@ namespace CadExporter
                 System.Threading.Thread.Sleep(1000);
                 modelDoc = solidworks.OpenDoc6(
                     drawingPath,
-                    (int)status,
+                    (int)documentType,
                     document_settings,
                     "",
                     ref warning,
